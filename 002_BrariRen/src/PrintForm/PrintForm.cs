@@ -467,9 +467,9 @@ namespace BrariRen.PrintForm
 				_PrintBorders != PageElement.Body &&
 				sc != null && sc.AutoScroll)
 			{
-				// The scroll offset is applied before scaling, so it is multiplied by the zoom
-				// later by ScaleTransform.
-				g.TranslateTransform( -sc.AutoScrollPosition.X, -sc.AutoScrollPosition.Y);
+				// GDI+ applies the later ScaleTransform first, so this translation is not scaled:
+				// the scroll offset is multiplied by the zoom here, as in PrintPageElement.
+				g.TranslateTransform( -sc.AutoScrollPosition.X * newzoom, -sc.AutoScrollPosition.Y * newzoom);
 				// Regular form type size when scrolled
 				controlwidth = sc.DisplayRectangle.Width;
 				controlheight = sc.DisplayRectangle.Height;
