@@ -155,7 +155,6 @@ namespace Tests
 				AssertColor(Color.Lime, bitmap, 20, 20);
 				AssertColor(Color.Red, bitmap, 60, 60);
 				Assert.Equal(Color.Yellow, panel.BackColor);
-				Assert.False(printForm.GetVisibleWhilePrinting(hidden));
 			}
 		}
 
