@@ -69,6 +69,8 @@ namespace Tests
 				AssertColor(Color.Red, pages[0], 175, 105);
 				AssertColor(Color.Yellow, pages[0], 650, 1060);
 				AssertColor(Color.White, pages[0], 660, 300);
+				// the header, 10 high at the same zoom, ends one pixel above the top margin
+				AssertColor(Color.Blue, pages[0], 105, 55);
 				AssertColor(Color.Blue, pages[0], 105, 95);
 				AssertColor(Color.Lime, pages[0], 105, 1075);
 			}

@@ -691,10 +691,10 @@ namespace BrariRen.PrintForm
 			}
 			else if (pet == ContainerKind.Header)
 			{
-				// move up for height of control if control height less then page height.
-				if (controlheight < bounds.Height)
+				// move up for the zoomed height of control if it is less then the band height.
+				if (ztop * controlheight < bounds.Height)
 				{
-					e.Graphics.TranslateTransform(0, bounds.Height - controlheight - 1);
+					e.Graphics.TranslateTransform(0, bounds.Height - ztop * controlheight - 1);
 				}
 			}
 			else
