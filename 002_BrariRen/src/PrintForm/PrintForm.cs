@@ -181,10 +181,10 @@ namespace BrariRen.PrintForm
 		// fields
 		private System.ComponentModel.Container _container = null;
 		private ELNEROLicense _license = null;
-		private Hashtable _usegredrawable = new Hashtable();
+		private Hashtable _uselegacyprinting = new Hashtable();
 		private Hashtable _visiblewhileprinting = new Hashtable();
 		private Hashtable _backcolorwhileprinting = new Hashtable();
-		private BrariRen.Utils.PrintEngine _ccopier = null;
+		private BrariRen.Utils.PrintEngine _printengine = null;
 
 		private Control _HeaderContainer = null;
 		private Control _BodyContainer = null;
@@ -248,7 +248,7 @@ namespace BrariRen.PrintForm
 
 			// The engine reads the extender tables through these delegates at draw time, so later
 			// Set calls apply without rebuilding it.
-			_ccopier = new PrintEngine(new PrintEngine.UseLegacyGetter(GetUseLegacyPrinting),
+			_printengine = new PrintEngine(new PrintEngine.UseLegacyGetter(GetUseLegacyPrinting),
 				new PrintEngine.VisibleGetter(GetVisibleWhilePrinting),
 				new PrintEngine.BackColorGetter(GetBackColorWhilePrinting),
 				new PrintEngine.PreDrawCallback(OnPreDraw));
@@ -279,7 +279,7 @@ namespace BrariRen.PrintForm
 				retval = true;
 				// Defaults are computed once per control, the first time the designer asks, so a
 				// value set explicitly is not overwritten.
-				if (!_usegredrawable.ContainsKey(extendee))
+				if (!_uselegacyprinting.ContainsKey(extendee))
 				{
 					SetDefaultUseLegacy( (Control) extendee);
 				}
@@ -295,9 +295,9 @@ namespace BrariRen.PrintForm
 		public bool GetUseLegacyPrinting(Control control)
 		{
 			bool retval = false;
-			if (_usegredrawable.ContainsKey(control))
+			if (_uselegacyprinting.ContainsKey(control))
 			{
-				retval = (bool) _usegredrawable[control];
+				retval = (bool) _uselegacyprinting[control];
 			}
 			return retval;
 		}
@@ -307,7 +307,7 @@ namespace BrariRen.PrintForm
 		/// </summary>
 		public void SetUseLegacyPrinting(Control control, bool uselegacy)
 		{
-			_usegredrawable[control] = uselegacy;
+			_uselegacyprinting[control] = uselegacy;
 		}
 
 		/// <summary>
@@ -443,8 +443,8 @@ namespace BrariRen.PrintForm
 			// State, interpolation and border settings are all restored at the end, so this can be
 			// called from any PrintPage handler without lasting side effects.
 			GraphicsState gs = g.Save();
-			bool bWasInterpolated = _ccopier.UseInterpolationUpScaling;
-			_ccopier.UseInterpolationUpScaling = useinterpolation;
+			bool bWasInterpolated = _printengine.UseInterpolationUpScaling;
+			_printengine.UseInterpolationUpScaling = useinterpolation;
 			float newzoom = scale;
 
 			// The intersect keeps any clip the caller already set, unlike PrintPageElement, which
@@ -507,13 +507,13 @@ namespace BrariRen.PrintForm
 
 			g.ScaleTransform(newzoom, newzoom);
 
-			bool bIncludeNonClient = _ccopier.IncludeNonClientArea;
-			_ccopier.IncludeNonClientArea = (_PrintBorders == PageElement.All || _PrintBorders == PageElement.Body);
-			_ccopier.DrawControl(c, g);
-			_ccopier.IncludeNonClientArea = bIncludeNonClient;
+			bool bIncludeNonClient = _printengine.IncludeNonClientArea;
+			_printengine.IncludeNonClientArea = (_PrintBorders == PageElement.All || _PrintBorders == PageElement.Body);
+			_printengine.DrawControl(c, g);
+			_printengine.IncludeNonClientArea = bIncludeNonClient;
 
 			g.Restore(gs);
-			_ccopier.UseInterpolationUpScaling = bWasInterpolated;
+			_printengine.UseInterpolationUpScaling = bWasInterpolated;
 		}
 
 
@@ -541,7 +541,7 @@ namespace BrariRen.PrintForm
 		/// </returns>
 		public bool SetDefaultUseLegacy(Control control)
 		{
-			bool retval = _ccopier.RequiresLegacyPrinting(control);
+			bool retval = _printengine.RequiresLegacyPrinting(control);
 			SetUseLegacyPrinting(control, retval);
 			return retval;
 		}
@@ -565,48 +565,48 @@ namespace BrariRen.PrintForm
 			info.OwnerDrawn = e.OwnerDrawn;
 		}
 
-		private void PrintPageElement(Control imager, ContainerKind pet, PrintPageEventArgs e, PageElement boundspecifier, PageElement xmodspecifier, CenterStyle centering, Rectangle bounds)
+		private void PrintPageElement(Control container, ContainerKind kind, PrintPageEventArgs e, PageElement boundspecifier, PageElement xmodspecifier, CenterStyle centering, Rectangle bounds)
 		{
 			GraphicsState gs = e.Graphics.Save();
 			e.Graphics.Clip = new Region(bounds);
 			// set zero point to the top-left of our print area
 			e.Graphics.TranslateTransform(bounds.Left, bounds.Top);
 
-			int controlwidth = imager.Width;
-			int controlheight = imager.Height;
-			float ztop = 1;
+			int controlwidth = container.Width;
+			int controlheight = container.Height;
+			float zoom = 1;
 			// The body uses AutoZoom whenever any AutoFit is set. Header and footer follow it only
 			// with AutoFit All, and otherwise use ManualZoom.
-			if (pet == ContainerKind.Body)
+			if (kind == ContainerKind.Body)
 			{
 				if (AutoFit != PageElement.None)
 				{
-					ztop = _AutoZoom;
+					zoom = _AutoZoom;
 				}
 				else
 				{
-					ztop = _ManualZoom;
+					zoom = _ManualZoom;
 				}
 			}
 			else if (AutoFit == PageElement.All)
 			{
-				ztop = _AutoZoom;
+				zoom = _AutoZoom;
 			}
 			else
 			{
-				ztop = _ManualZoom;
+				zoom = _ManualZoom;
 			}
 
 			// if bounds specifier and xmod specifier are not equal then get client size 
-			ScrollableControl sc = imager as ScrollableControl;
+			ScrollableControl sc = container as ScrollableControl;
 			// Borders are excluded here, so the drawing is shifted by the scroll offset scaled by
 			// the zoom. This puts the visible scroll position at the origin.
 			if (PrintBorders != boundspecifier && PrintBorders != xmodspecifier &&
 				sc != null && sc.AutoScroll)
 			{
 				// zoomscroll
-				int x = (int) (ztop * -sc.AutoScrollPosition.X);
-				int y = (int) (ztop * -sc.AutoScrollPosition.Y);
+				int x = (int) (zoom * -sc.AutoScrollPosition.X);
+				int y = (int) (zoom * -sc.AutoScrollPosition.Y);
 
 				e.Graphics.TranslateTransform(x,y);
 
@@ -618,36 +618,36 @@ namespace BrariRen.PrintForm
 				Point sblocation = new Point(0,0);
 				// if container parent but no container then calculate difference
 				// between container and parent client rect
-				if (imager.Parent != null)
+				if (container.Parent != null)
 				{
 					// A zero DisplayRectangle origin suggests the client area is offset by a
 					// border. The screen difference between the client origin and the outer
 					// location gives that border width, scaled and then undone.
-					if (imager.DisplayRectangle.Location == new Point(0,0))
+					if (container.DisplayRectangle.Location == new Point(0,0))
 					{
-						Point tcontainerscreen = imager.Parent.PointToScreen(imager.Location);
-						Point displayscreen1 = sc.PointToScreen(sc.DisplayRectangle.Location);
-						sblocation.X = (int) (ztop * (displayscreen1.X - tcontainerscreen.X));
-						sblocation.Y = (int) (ztop * (displayscreen1.Y - tcontainerscreen.Y));
+						Point containerscreen = container.Parent.PointToScreen(container.Location);
+						Point displayscreen = sc.PointToScreen(sc.DisplayRectangle.Location);
+						sblocation.X = (int) (zoom * (displayscreen.X - containerscreen.X));
+						sblocation.Y = (int) (zoom * (displayscreen.Y - containerscreen.Y));
 					}
 				}
 				e.Graphics.TranslateTransform(-sblocation.X,-sblocation.Y);
 			}
 			else if (PrintBorders != boundspecifier && PrintBorders != xmodspecifier)
 			{
-				controlwidth = imager.ClientRectangle.Width;
-				controlheight = imager.ClientRectangle.Height;
+				controlwidth = container.ClientRectangle.Width;
+				controlheight = container.ClientRectangle.Height;
 				Point sblocation = new Point(0,0);
 				// if container parent but no container then calculate difference
 				// between container and parent client rect
-				if (imager.Parent != null)
+				if (container.Parent != null)
 				{
-					if (imager.DisplayRectangle.Location == new Point(0,0))
+					if (container.DisplayRectangle.Location == new Point(0,0))
 					{
-						Point tcontainerscreen = imager.Parent.PointToScreen(imager.Location);
-						Point displayscreen1 = imager.PointToScreen(imager.DisplayRectangle.Location);
-						sblocation.X = (int) (ztop * (displayscreen1.X - tcontainerscreen.X));
-						sblocation.Y = (int) (ztop * (displayscreen1.Y - tcontainerscreen.Y));
+						Point containerscreen = container.Parent.PointToScreen(container.Location);
+						Point displayscreen = container.PointToScreen(container.DisplayRectangle.Location);
+						sblocation.X = (int) (zoom * (displayscreen.X - containerscreen.X));
+						sblocation.Y = (int) (zoom * (displayscreen.Y - containerscreen.Y));
 					}
 				}
 				e.Graphics.TranslateTransform(-sblocation.X,-sblocation.Y);
@@ -656,7 +656,7 @@ namespace BrariRen.PrintForm
 			// now we centre the page (body!) onto our print page.
 
 			// we do differently for header / footer since they should be fixed to the top and bottom respectively.
-			if (pet == ContainerKind.Body)
+			if (kind == ContainerKind.Body)
 			{
 				// The body is centred within MarginBounds, not the bounds passed in, so a smaller
 				// chain rectangle still centres against the full margins.
@@ -665,8 +665,8 @@ namespace BrariRen.PrintForm
 					int x = 0, y = 0;
 					float zx,zy;
 					// get zoomed control dimensions
-					zx = ztop * controlwidth;
-					zy = ztop * controlheight;
+					zx = zoom * controlwidth;
+					zy = zoom * controlheight;
 
 					// calculate relative to page
 					if (centering == CenterStyle.Both || centering == CenterStyle.Horizontal)
@@ -689,12 +689,12 @@ namespace BrariRen.PrintForm
 					e.Graphics.TranslateTransform(x,y);
 				}
 			}
-			else if (pet == ContainerKind.Header)
+			else if (kind == ContainerKind.Header)
 			{
 				// move up for the zoomed height of control if it is less then the band height.
-				if (ztop * controlheight < bounds.Height)
+				if (zoom * controlheight < bounds.Height)
 				{
-					e.Graphics.TranslateTransform(0, bounds.Height - ztop * controlheight - 1);
+					e.Graphics.TranslateTransform(0, bounds.Height - zoom * controlheight - 1);
 				}
 			}
 			else
@@ -703,14 +703,14 @@ namespace BrariRen.PrintForm
 			}
 
 			// Scaling comes after all translations, so the earlier offsets stay unscaled.
-			e.Graphics.ScaleTransform(ztop, ztop);
+			e.Graphics.ScaleTransform(zoom, zoom);
 
 			// The engine setting is saved and restored, so each element's border choice does not
 			// carry over to the next.
-			bool bIncludeNonClient = _ccopier.IncludeNonClientArea;
-			_ccopier.IncludeNonClientArea = (PrintBorders == boundspecifier || PrintBorders == xmodspecifier);
-			_ccopier.DrawControl(imager, e);
-			_ccopier.IncludeNonClientArea = bIncludeNonClient;
+			bool bIncludeNonClient = _printengine.IncludeNonClientArea;
+			_printengine.IncludeNonClientArea = (PrintBorders == boundspecifier || PrintBorders == xmodspecifier);
+			_printengine.DrawControl(container, e);
+			_printengine.IncludeNonClientArea = bIncludeNonClient;
 
 			e.Graphics.Restore(gs);
 
