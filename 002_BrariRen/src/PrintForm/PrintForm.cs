@@ -95,8 +95,8 @@ namespace BrariRen.PrintForm
 			get { return _AutoFit; }
 			set 
 			{
-				// Only values 0 to 2 of PageElement are accepted.
-				if ((int) value < 0 || (int) value > 2)
+				// Only values None to All of PageElement are accepted.
+				if (value < PageElement.None || value > PageElement.All)
 				{
 					throw new InvalidEnumArgumentException("AutoFit", (int) value, typeof(PageElement));
 				}
@@ -116,7 +116,7 @@ namespace BrariRen.PrintForm
 			get { return _PrintBorders; }
 			set
 			{
-				if ((int) value < 0 || (int) value > 2)
+				if (value < PageElement.None || value > PageElement.All)
 				{
 					throw new InvalidEnumArgumentException("PrintBorders", (int) value, typeof(PageElement));
 				}
@@ -169,8 +169,8 @@ namespace BrariRen.PrintForm
 			get { return _CenterStyle; }
 			set 
 			{
-				// Only values 0 to 3 of CenterStyle are accepted.
-				if ((int) value < 0 || (int) value > 3)
+				// Only values None to Both of CenterStyle are accepted.
+				if (value < CenterStyle.None || value > CenterStyle.Both)
 				{
 					throw new InvalidEnumArgumentException("CenterStyle", (int) value, typeof(CenterStyle));
 				}
@@ -445,7 +445,6 @@ namespace BrariRen.PrintForm
 			GraphicsState gs = g.Save();
 			bool bWasInterpolated = _printengine.UseInterpolationUpScaling;
 			_printengine.UseInterpolationUpScaling = useinterpolation;
-			float newzoom = scale;
 
 			// The intersect keeps any clip the caller already set, unlike PrintPageElement, which
 			// replaces it.
@@ -469,7 +468,7 @@ namespace BrariRen.PrintForm
 			{
 				// GDI+ applies the later ScaleTransform first, so this translation is not scaled:
 				// the scroll offset is multiplied by the zoom here, as in PrintPageElement.
-				g.TranslateTransform( -sc.AutoScrollPosition.X * newzoom, -sc.AutoScrollPosition.Y * newzoom);
+				g.TranslateTransform( -sc.AutoScrollPosition.X * scale, -sc.AutoScrollPosition.Y * scale);
 				// Regular form type size when scrolled
 				controlwidth = sc.DisplayRectangle.Width;
 				controlheight = sc.DisplayRectangle.Height;
@@ -482,8 +481,8 @@ namespace BrariRen.PrintForm
 				int x = 0, y = 0;
 				float zx,zy;
 				// get zoomed control dimensions
-				zx = newzoom * controlwidth;
-				zy = newzoom * controlheight;
+				zx = scale * controlwidth;
+				zy = scale * controlheight;
 
 				// calculate relative to page
 				if (CenterStyle == CenterStyle.Both || CenterStyle == CenterStyle.Horizontal)
@@ -505,7 +504,7 @@ namespace BrariRen.PrintForm
 				g.TranslateTransform(x,y);
 			}
 
-			g.ScaleTransform(newzoom, newzoom);
+			g.ScaleTransform(scale, scale);
 
 			bool bIncludeNonClient = _printengine.IncludeNonClientArea;
 			_printengine.IncludeNonClientArea = (_PrintBorders == PageElement.All || _PrintBorders == PageElement.Body);
@@ -848,9 +847,7 @@ namespace BrariRen.PrintForm
 		private static int Round(float f)
 		{
 			// Math.Round rounds halves to even, so 2.5 becomes 2 and 3.5 becomes 4.
-			double doub = System.Math.Round((double) f);
-			int retval = (int) doub;
-			return retval;
+			return (int) Math.Round(f);
 		}
 
 		/// <summary>
@@ -887,10 +884,7 @@ namespace BrariRen.PrintForm
 				HeightAutoZoom = 1;
 
 				// take widest container and calc autozoom
-				Control cont = null;
-
-				if (BodyContainer != null)
-					cont = BodyContainer;
+				Control cont = BodyContainer;
 
 				if (cont != null)
 				{
@@ -937,7 +931,7 @@ namespace BrariRen.PrintForm
 				// Without AutoFit the published AutoZoom is 1, and body height is scaled by
 				// ManualZoom. For example, a height of 300 at zoom 1.5 becomes 450.
 				_AutoZoom = 1;
-				BodyHeight = Round((float) BodyHeight * _ManualZoom);
+				BodyHeight = Round(BodyHeight * _ManualZoom);
 			}
 
 			// calculate retval bounds to print into
@@ -967,7 +961,7 @@ namespace BrariRen.PrintForm
 			else
 			{
 				// we fit only if bodyheight easily fits bounds and no options are set.
-				if (!bAutoFit && r.Height < (float) e.MarginBounds.Height && BodyHeight <= r.Height)
+				if (!bAutoFit && r.Height < e.MarginBounds.Height && BodyHeight <= r.Height)
 				{
 					bPrintIntoBounds = true;
 					retval = r;
