@@ -10,7 +10,7 @@ namespace Register
         [STAThread]
         static void Main(string[] args)
         {
-            BrariRen.PrintForm.PrintForm VendorHost = new BrariRen.PrintForm.PrintForm(true);
+            new BrariRen.PrintForm.PrintForm(true);
         }
     }
 }
