@@ -15,8 +15,8 @@ namespace BrariRen.Licensing
 		internal const int MaxAddressLength = 8;
 		internal const int MaxDescriptionLength = 32;
 		internal const int MaxAdapterDescriptionLength = 128;
-		internal const int MaxScopeIdLength = 128;
-		internal const int MaxDomainNameLength = 256;
+		internal const int MaxDomainNameLength = 128;
+		internal const int MaxScopeIdLength = 256;
 
 		internal const int AdapterFlagSingle = 1;
 		internal const int AdapterFlagDouble = 2;
@@ -46,7 +46,7 @@ namespace BrariRen.Licensing
 		internal static extern uint GetAdaptersInfo( IntPtr handle, ref int len );
 
 		[DllImport( "iphlpapi", CharSet=System.Runtime.InteropServices.CharSet.Auto )] 
-		internal static extern uint GetBestInterface( uint dest, ref uint walk );
+		internal static extern uint GetBestInterface( uint dest, ref uint bestIndex );
 		
 		[DllImport( "iphlpapi", CharSet=System.Runtime.InteropServices.CharSet.Auto )]
 		internal static extern uint GetIfEntry( ref InterfaceRow row );
@@ -177,7 +177,7 @@ namespace BrariRen.Licensing
 			/// <summary>
 			/// 132 = 128 + 4 bytes, the native fixed size of this field.
 			/// </summary>
-			[MarshalAs( UnmanagedType.ByValTStr, SizeConst = 132 )]
+			[MarshalAs( UnmanagedType.ByValTStr, SizeConst = MaxDomainNameLength + 4 )]
 			internal string DomainName;
 			internal uint CurrentDnsServerPointer;
 			internal IpAddrString DnsServerList;
@@ -185,7 +185,7 @@ namespace BrariRen.Licensing
 			/// <summary>
 			/// 260 = 256 + 4 bytes, the native fixed size of this field.
 			/// </summary>
-			[MarshalAs( UnmanagedType.ByValTStr, SizeConst = 260 )]
+			[MarshalAs( UnmanagedType.ByValTStr, SizeConst = MaxScopeIdLength + 4 )]
 			internal string ScopeId;
 			internal uint EnableRouting;
 			internal uint EnableProxy;
